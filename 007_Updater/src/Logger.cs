@@ -17,7 +17,7 @@ namespace Updater
 			}
 			if (File.Exists(Path.Combine(Directory.GetCurrentDirectory(), "Interact.exe")) && Directory.Exists(Path.Combine(Directory.GetCurrentDirectory(), "Logs")))
 			{
-				LogWrite(logMessage, Path.Combine(Directory.GetCurrentDirectory(), @"Logs\Updater.log"));
+				LogWrite(logMessage, Path.Combine(Directory.GetCurrentDirectory(), "Logs", "Updater.log"));
 			}
 			else
 			{

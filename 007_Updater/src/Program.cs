@@ -45,7 +45,7 @@ namespace Updater
 
 			CreateDirectoryIfDoesntExist(Path.Combine(DbDir, "Updates"));
 
-			Logger.LogFilePath = Path.Combine(DbDir, $"Updates\\Site{siteCode}.log");
+			Logger.LogFilePath = Path.Combine(DbDir, "Updates", $"Site{siteCode}.log");
 
 			var directories = Directory.GetDirectories(Path.Combine(DbDir, "Updates"), "*", SearchOption.TopDirectoryOnly).ToList();
 
@@ -55,7 +55,7 @@ namespace Updater
 			{
 				directories.Sort(Comparison);
 			}
-			catch (ArgumentException argumentException)
+			catch (InvalidOperationException sortException) when (sortException.InnerException is ArgumentException argumentException)
 			{
 				Logger.LogWrite($"Error while looking for updates: {argumentException.Message}");
 				return -1300;
@@ -72,13 +72,13 @@ namespace Updater
 
 					File.Create(Path.Combine(directory, $"Site{siteCode}.completed")).Dispose();
 					File.Delete(Path.Combine(directory, $"Site{siteCode}"));
-					if (!Directory.GetFiles(directory, $"site?").Any())
+					if (!Directory.GetFiles(directory, $"Site?").Any())
 					{
 						Logger.LogWrite($"Moving directory {directory} to completed");
-						CreateDirectoryIfDoesntExist(Path.Combine(DbDir, "Updates\\Completed"));
+						CreateDirectoryIfDoesntExist(Path.Combine(DbDir, "Updates", "Completed"));
 						try
 						{
-							Directory.Move(directory, Path.Combine(DbDir, "Updates\\Completed", Path.GetFileName(directory)));
+							Directory.Move(directory, Path.Combine(DbDir, "Updates", "Completed", Path.GetFileName(directory)));
 						}
 						catch (Exception ex)
 						{
@@ -186,10 +186,10 @@ namespace Updater
 
 			foreach (var image in Directory.GetFiles(directory, "*.jpg").Concat(Directory.GetFiles(directory, "*.jpeg")).Concat(Directory.GetFiles(directory, "*.png")).Concat(Directory.GetFiles(directory, "*.bmp")))
 			{
-				Logger.LogWrite($"Copying {Path.GetFileName(image)} to {Path.Combine(AppDir, $"Images\\{Path.GetFileName(image)}")}");
+				Logger.LogWrite($"Copying {Path.GetFileName(image)} to {Path.Combine(AppDir, "Images", Path.GetFileName(image))}");
 				try
 				{
-					File.Copy(image, Path.Combine(AppDir, $"Images\\{Path.GetFileName(image)}"), true);
+					File.Copy(image, Path.Combine(AppDir, "Images", Path.GetFileName(image)), true);
 				}
 				catch (Exception e)
 				{
