@@ -6,9 +6,6 @@ namespace BELLATIA.Interact.Business.Services.Facade
 
     using BELLATIA.Interact.Business.Model;
     using BELLATIA.Interact.Business.DesignPatterns;
-    using BELLATIA.Interact.Business.Exceptions;
-    using BELLATIA.Interact.Framework.Serialization;
-    using BELLATIA.Interact.Framework.Util;
     using System.Timers;
     using System.IO;
     using BELLATIA.Interact.Business.Services.Controllers.ImageCapture;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.IO;
 using System.Text;
 using System.Runtime.InteropServices;
 
@@ -63,10 +64,10 @@ namespace BELLATIA.Interact.Framework.Configuration {
       }
       set {
         m_databaseDirectory = value;
-        // Appends a trailing backslash, so "C:\Interact" becomes "C:\Interact\". A null value
-        // throws here.
-        if(m_databaseDirectory.EndsWith(Convert.ToString("\\")) == false) {
-          m_databaseDirectory = this.m_databaseDirectory + Convert.ToString("\\");
+        // Appends a trailing directory separator, so "/srv/Interact" becomes "/srv/Interact/".
+        // A null value throws here.
+        if(m_databaseDirectory.EndsWith(Convert.ToString(Path.DirectorySeparatorChar)) == false) {
+          m_databaseDirectory = this.m_databaseDirectory + Convert.ToString(Path.DirectorySeparatorChar);
         }
       }
     }
@@ -77,10 +78,10 @@ namespace BELLATIA.Interact.Framework.Configuration {
       }
       set {
         m_applicationDirectory = value;
-        // Same rule as DatabaseDirectory: the stored path always ends in a backslash, so callers
-        // can append file names directly.
-        if(m_applicationDirectory.EndsWith(Convert.ToString("\\")) == false) {
-          m_applicationDirectory = this.m_applicationDirectory + Convert.ToString("\\");
+        // Same rule as DatabaseDirectory: the stored path always ends in a directory separator,
+        // so callers can append file names directly.
+        if(m_applicationDirectory.EndsWith(Convert.ToString(Path.DirectorySeparatorChar)) == false) {
+          m_applicationDirectory = this.m_applicationDirectory + Convert.ToString(Path.DirectorySeparatorChar);
         }
       }
     }
@@ -116,7 +117,7 @@ namespace BELLATIA.Interact.Framework.Configuration {
       // initialize settings to default values and read in overridden value from the ini file
       Site = GetIniSetting(m_applicationName, "Site", "A");
 
-      // Default AppDir for "Interact" is "C:\Interact"; the setter then makes it "C:\Interact\".
+      // Default AppDir for "Interact" is "C:\Interact"; the setter then appends the separator.
       StringBuilder fileBuilder = new StringBuilder("C:\\");
 
       fileBuilder.Append(m_applicationName);

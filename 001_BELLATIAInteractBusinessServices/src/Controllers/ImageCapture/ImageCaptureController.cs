@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 
 using BELLATIA.Interact.Business.DesignPatterns;
 using BELLATIA.Interact.Business.Services.Controllers;
@@ -35,8 +36,8 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
 
 			// ApplicationDirectory must end with a separator, because these paths are joined by
 			// plain concatenation.
-			_signatureLogFile = _parentAppController.Configuration.ApplicationDirectory + "Logs\\signaturecap.log";
-			_imageLogFile = _parentAppController.Configuration.ApplicationDirectory + "Logs\\imagecap.log";
+			_signatureLogFile = _parentAppController.Configuration.ApplicationDirectory + Path.Combine("Logs", "signaturecap.log");
+			_imageLogFile = _parentAppController.Configuration.ApplicationDirectory + Path.Combine("Logs", "imagecap.log");
 			_imageServerExePath = _parentAppController.Configuration.ApplicationDirectory + "BellatiaImage.exe";
 		}
 		#endregion

@@ -7,7 +7,6 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
     using System.Text;
 
     using BELLATIA.Interact.Framework.Configuration;
-    using BELLATIA.Interact.Business.Logger;
 
 
     /// <summary>

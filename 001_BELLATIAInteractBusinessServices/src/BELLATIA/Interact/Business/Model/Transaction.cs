@@ -4,11 +4,6 @@ namespace BELLATIA.Interact.Business.Model
 	using System.Security.Permissions;
     using System.Runtime.InteropServices;
 
-    using BELLATIA.Interact.Framework.Util;
-    using BELLATIA.Interact.Framework.Data.DAL;
-    using BELLATIA.Interact.Framework.Data;
-    using BELLATIA.Interact.Framework.Serialization;
-    using BELLATIA.Interact.Business.Logger;
     using BELLATIA.Interact.Framework.Configuration;
 
 	/// <summary>
