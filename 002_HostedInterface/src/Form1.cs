@@ -244,6 +244,10 @@ namespace HostedInterface
                 zip.Save(zippedFilePath);
             }
             byte[] logBytes = File.ReadAllBytes(zippedFilePath);
+            using (var ms = new MemoryStream(logBytes))
+            {
+                await Global.GetApiClient().ClientsAddLog(Global.ServerAccessToken, ClientOps.GetSiteCode(), ms);
+            }
         }
 
         /// <summary>

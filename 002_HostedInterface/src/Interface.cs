@@ -51,8 +51,8 @@ namespace HostedInterface
 		public void Initialize()
 		{
 			// Setup the folders we'll need for file transfers.
-			syncFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\BELLATIA\DataSync\ClientFiles";
-			tempFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\BELLATIA\DataSync\ClientTempData";
+			syncFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "BELLATIA", "DataSync", "ClientFiles");
+			tempFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "BELLATIA", "DataSync", "ClientTempData");
 			if (!Directory.Exists(syncFolder))
 				Directory.CreateDirectory(syncFolder);
 			if (!Directory.Exists(tempFolder))
@@ -178,7 +178,7 @@ namespace HostedInterface
 			{
 				// Success - create the .zip file.
 				int gen = ClientOps.GetLastSyncGeneration();
-				var zipfile = tempFolder + $"\\sync{gen}.zip";
+				var zipfile = Path.Combine(tempFolder, $"sync{gen}.zip");
 
 				try
 				{
@@ -295,7 +295,7 @@ namespace HostedInterface
 
 				WriteLogForLevel(3, "Finished downloading data from DSH.");
 
-				zipFilePath = tempFolder + $"\\{incomingSyncHistory.Id}.zip";
+				zipFilePath = Path.Combine(tempFolder, $"{incomingSyncHistory.Id}.zip");
 				File.WriteAllBytes(zipFilePath, data);
 
 				SyncStatus = HostedSyncStatus.ServerDataDownloaded;
@@ -342,7 +342,7 @@ namespace HostedInterface
 				File.Delete(zipFilePath);
 				WriteLogForLevel(3, "Finished DSH operations.");
 
-				string[] lines = File.ReadAllLines(syncFolder + "\\svr_result.txt");
+				string[] lines = File.ReadAllLines(Path.Combine(syncFolder, "svr_result.txt"));
 				if (lines != null && lines.Length > 0)
 				{
 					int result;

@@ -88,6 +88,16 @@ namespace DataSyncHostedClient
 			await Send<object>(HttpMethod.Put, $"api/SyncHistories/{id}/Data", new ByteArrayContent(copy.ToArray()), default(CancellationToken));
 		}
 
+		/// <summary>
+		/// Stores a zip of the client's log files on the server, as that client's Log.
+		/// </summary>
+		public async Task ClientsAddLog(Guid token, string site, Stream data)
+		{
+			var copy = new MemoryStream();
+			await data.CopyToAsync(copy);
+			await Send<object>(HttpMethod.Put, $"api/Clients/{Escape(site)}/Logs?token={token}", new ByteArrayContent(copy.ToArray()), default(CancellationToken));
+		}
+
 		public Task<byte[]> SyncHistoriesGetData(Guid id)
 		{
 			return Send<byte[]>(HttpMethod.Get, $"api/SyncHistories/{id}/Data", null, default(CancellationToken));

@@ -35,6 +35,7 @@ namespace DataSyncHostedServer
 		private static readonly List<SyncHistory> syncHistories = new List<SyncHistory>();
 		private static readonly Dictionary<Guid, byte[]> syncData = new Dictionary<Guid, byte[]>();
 		private static readonly HashSet<Guid> answered = new HashSet<Guid>();
+		private static readonly List<Log> logs = new List<Log>();
 
 		static int Main(string[] args)
 		{
@@ -117,7 +118,7 @@ namespace DataSyncHostedServer
 			}
 			if (route == "GET /api/State")
 			{
-				result = new { AccessTokens = seed.AccessTokens, Clients = clients.Values, SyncConfigs = syncConfigs.Values, Notifications = notifications, SyncHistories = syncHistories };
+				result = new { AccessTokens = seed.AccessTokens, Clients = clients.Values, SyncConfigs = syncConfigs.Values, Notifications = notifications, SyncHistories = syncHistories, Logs = logs.Select(l => new { l.EntityId, l.TimeUpdated, Size = l.Data.Length }) };
 				return 200;
 			}
 			if (!Known(request.QueryString["token"] ?? request.Headers["AccessToken"]))
@@ -153,6 +154,20 @@ namespace DataSyncHostedServer
 				{
 					syncConfigs[site] = new EntitySyncConfigsModel { EntityId = client.Id, Configs = JsonConvert.SerializeObject(Read<List<SyncConfig>>(request)) };
 					return 200;
+				}
+				if (request.HttpMethod == "PUT" && rest == "/Logs")
+				{
+					var data = new MemoryStream();
+					request.InputStream.CopyTo(data);
+					logs.Add(new Log { EntityId = client.Id, Data = data.ToArray() });
+					return 200;
+				}
+				if (request.HttpMethod == "GET" && (match = Regex.Match(rest, "^/Logs/([0-9]+)$")).Success)
+				{
+					var clientLogs = logs.Where(l => l.EntityId == client.Id).ToList();
+					var index = int.Parse(match.Groups[1].Value);
+					result = index < clientLogs.Count ? clientLogs[index].Data : null;
+					return result == null ? 404 : 200;
 				}
 				if (request.HttpMethod == "GET" && rest == "/Notifications")
 				{
