@@ -417,12 +417,12 @@ namespace HostedInterface
 
             if (syncAndExit)
             {
-                // && binds tighter than ||, so None and Done exit at once. The 30-second deadline
-                // applies only to WaitingForServer. For example, with endWaitTime at 10:00:30, a
-                // client still waiting at 10:00:31 exits.
-                if (operations.SyncStatus == HostedSyncStatus.None ||
+                // Idle, done or still waiting, the program exits once the deadline has passed, so the
+                // synthesized SyncNow gets its sync first. For example, with endWaitTime at
+                // 10:00:30, a client still waiting at 10:00:31 exits.
+                if ((operations.SyncStatus == HostedSyncStatus.None ||
                     operations.SyncStatus == HostedSyncStatus.Done ||
-                    operations.SyncStatus == HostedSyncStatus.WaitingForServer && DateTime.Now > endWaitTime)
+                    operations.SyncStatus == HostedSyncStatus.WaitingForServer) && DateTime.Now > endWaitTime)
                 {
                     ClosingWindow = true;
                     Close();

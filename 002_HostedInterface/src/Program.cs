@@ -79,6 +79,9 @@ namespace HostedInterface
 				return;
 			}
 
+			// The entry point blocks this thread until Main's task ends, and Mono posts the awaits of
+			// every form to the thread that first made a control, so awaits resume on the thread pool.
+			WindowsFormsSynchronizationContext.AutoInstall = false;
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
 

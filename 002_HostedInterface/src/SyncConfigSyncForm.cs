@@ -16,17 +16,23 @@ namespace HostedInterface
 
         private async void SyncConfigSyncForm_Shown(object sender, EventArgs e)
         {
+            string outcome;
             try
             {
                 await Global.OverwriteHostedSyncConfigItemsWeCareAboutWithLocalAsync();
-                labelOutcome.Text = "The sync settings of this site were sent to DataSync Hosted.";
+                outcome = "The sync settings of this site were sent to DataSync Hosted.";
             }
             catch (Exception ex)
             {
                 ClientOps.WriteLog("Error sending the sync settings: " + ex.Message);
-                labelOutcome.Text = "The sync settings could not be sent to DataSync Hosted: " + ex.Message;
+                outcome = "The sync settings could not be sent to DataSync Hosted: " + ex.Message;
             }
-            btnOK.Enabled = true;
+            // Program's awaits resume on the thread pool, so the dialog is updated on its own thread.
+            BeginInvoke(new Action(() =>
+            {
+                labelOutcome.Text = outcome;
+                btnOK.Enabled = true;
+            }));
         }
     }
 }
