@@ -130,7 +130,9 @@ namespace BELLATIA.Common.Configuration
         /// </summary>
         public enum UOMTypes : short
         {
-            None = 0, Pounds, Yards, Count, Kilograms, Tons, MTons, Loads, User1, User2
+            None = 0, Pounds, Yards, Count, Kilograms, Tons, MTons, Loads, User1, User2, Meters, NetTons, Cubic, Gallons,
+            // Other names of the units above: Net1 and Net2 are the converted units SetUserUnits names.
+            Yard = Yards, Net1 = User1, Net2 = User2
         };
 
 
@@ -389,6 +391,50 @@ namespace BELLATIA.Common.Configuration
                 Type = UOMTypes.User2,
                 Multiplier = 1,
                 FreightMultiplier = 1,
+                CurrencyDecimalPlaces = 2
+            });
+            u.Add(new UOM
+            {
+                Type = UOMTypes.Meters,
+                Abbreviation = "m",
+                Description = "Meters",
+                SingularDescription = "Meter",
+                Multiplier = 1,
+                FreightMultiplier = 1,
+                OrderDecimalPlaces = 2,
+                CurrencyDecimalPlaces = 2
+            });
+            u.Add(new UOM
+            {
+                Type = UOMTypes.NetTons,
+                Abbreviation = "ntn",
+                Description = "Net Tons",
+                SingularDescription = "Net Ton",
+                Multiplier = 2000,
+                FreightMultiplier = 2000,
+                OrderDecimalPlaces = 4,
+                CurrencyDecimalPlaces = 2
+            });
+            u.Add(new UOM
+            {
+                Type = UOMTypes.Cubic,
+                Abbreviation = "cu",
+                Description = "Cubic",
+                SingularDescription = "Cubic",
+                Multiplier = 1,
+                FreightMultiplier = 1,
+                OrderDecimalPlaces = 2,
+                CurrencyDecimalPlaces = 2
+            });
+            u.Add(new UOM
+            {
+                Type = UOMTypes.Gallons,
+                Abbreviation = "gal",
+                Description = "Gallons",
+                SingularDescription = "Gallon",
+                Multiplier = 1,
+                FreightMultiplier = 1,
+                OrderDecimalPlaces = 2,
                 CurrencyDecimalPlaces = 2
             });
             Units = u;

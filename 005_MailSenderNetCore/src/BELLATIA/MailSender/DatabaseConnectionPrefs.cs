@@ -10,7 +10,7 @@ namespace BELLATIA.MailSender {
     public string dbUsername { get; set; }
     public string dbPassword { get; set; }
 
-    public DatabaseConnectionPrefs(INIFile inifile) {
+    public DatabaseConnectionPrefs(Updater.IniFile inifile) {
       DBase = inifile.GetString("Interact", "SQLDBName");
       dbServer = inifile.GetString("Interact", "SQLPath");
       // The display name reads the same key as DBase.

@@ -8,7 +8,6 @@ using PdfSharp;
 using PdfSharp.Drawing;
 using PdfSharp.Pdf;
 using System;
-using System.Windows.Forms;
 
 namespace MailSender_NetCore.Printing
 {

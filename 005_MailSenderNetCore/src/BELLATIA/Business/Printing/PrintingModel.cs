@@ -5,7 +5,6 @@ using BELLATIA.Business;
 using BELLATIA.Common;
 using BELLATIA.Common.Configuration;
 using MailSender_NetCore.Printing.IA6Models;
-using System.Windows.Forms;
 using PdfSharp.Drawing;
 
 namespace BELLATIA.Business.Printing
@@ -274,7 +273,7 @@ namespace BELLATIA.Business.Printing
 	public class FontWeightNode : PrinterNode
 	{
 		public readonly FontStyle Weight, WeightAsStyle;
-		public readonly XFontStyle XWeightAsStyle;
+		public readonly XFontStyleEx XWeightAsStyle;
 
 		public FontWeightNode(LexedElement sourceElement, FontStyle weight)
 			: base(sourceElement)
@@ -284,12 +283,12 @@ namespace BELLATIA.Business.Printing
 			if(Weight == FontStyle.Bold)
 			{
 				this.WeightAsStyle = FontStyle.Bold;
-				this.XWeightAsStyle = XFontStyle.Bold;
+				this.XWeightAsStyle = XFontStyleEx.Bold;
 			}
 			else
 			{
 				this.WeightAsStyle = FontStyle.Regular;
-				this.XWeightAsStyle = XFontStyle.Regular;
+				this.XWeightAsStyle = XFontStyleEx.Regular;
 			}
 		}
 	}
