@@ -81,21 +81,17 @@ namespace DataSyncHostedClient
 			return Send<SyncHistory>(HttpMethod.Get, $"api/Clients/{Escape(site)}/LatestSync/{Escape(direction)}?token={token}", null, default(CancellationToken));
 		}
 
-		public async Task SyncHistoriesAddOrUpdateData(Guid id, Stream data)
+		public Task SyncHistoriesAddOrUpdateData(Guid id, Stream data)
 		{
-			var copy = new MemoryStream();
-			await data.CopyToAsync(copy);
-			await Send<object>(HttpMethod.Put, $"api/SyncHistories/{id}/Data", new ByteArrayContent(copy.ToArray()), default(CancellationToken));
+			return Send<object>(HttpMethod.Put, $"api/SyncHistories/{id}/Data", new StreamContent(data), default(CancellationToken));
 		}
 
 		/// <summary>
 		/// Stores a zip of the client's log files on the server, as that client's Log.
 		/// </summary>
-		public async Task ClientsAddLog(Guid token, string site, Stream data)
+		public Task ClientsAddLog(Guid token, string site, Stream data)
 		{
-			var copy = new MemoryStream();
-			await data.CopyToAsync(copy);
-			await Send<object>(HttpMethod.Put, $"api/Clients/{Escape(site)}/Logs?token={token}", new ByteArrayContent(copy.ToArray()), default(CancellationToken));
+			return Send<object>(HttpMethod.Put, $"api/Clients/{Escape(site)}/Logs?token={token}", new StreamContent(data), default(CancellationToken));
 		}
 
 		public Task<byte[]> SyncHistoriesGetData(Guid id)

@@ -206,9 +206,10 @@ namespace BELLATIA.Business.Printing
 		private static double Number(Queue<Element> elements, LexedElement command)
 		{
 			var element = Next(elements, command, "a number");
-			if(element.Kind != ElementKind.Word || !double.TryParse(element.Lexed.Data, NumberStyles.Float, Invariant, out double value))
+			double value = 0;
+			if(element.Kind != ElementKind.Word || !double.TryParse(element.Lexed.Data, NumberStyles.Float, Invariant, out value))
 				PrintingStuff.LogError(element.Lexed, $"is not a number for {command.Data}.");
-			return double.Parse(element.Lexed.Data, NumberStyles.Float, Invariant);
+			return value;
 		}
 
 		private static string Text(Queue<Element> elements, LexedElement command)
