@@ -68,7 +68,7 @@ namespace MailSender.Tests
 		[Fact]
 		public void WhenElseRightAndVarGatherTheirNodes()
 		{
-			var format = Parse("VAR 1 \"12\" VAR 2 <TICKET NUMBER>\nWHEN VAR1 > 10 \"big\" ELSE \"small\" <PAGE> END\nWHEN VARSTRING = \"12\" \"same\" END RIGHT 7.5 \"a\" <CHARGE> END");
+			var format = Parse("VAR 1 \"12\" VAR 2 <TICKET NUMBER>\nWHEN VAR1 > 10 \"big\" ELSE \"small\" <PAGE> END\nWHEN VARSTRING = \"12\" \"same\" END RIGHT 7.5 \"a\" <CHARGE> END\nWHEN VAR1 < 400 \"small\" ELSE \"big\" END WHEN VARSTRING <>\n\"12\" \"differs\" END");
 			var nodes = format.Header;
 
 			Assert.IsType<SetUserVarNode>(nodes[0]);
@@ -89,6 +89,12 @@ namespace MailSender.Tests
 			var right = (RightJustifyTextNode)nodes[6];
 			Assert.Equal(7.5f, right.Hrpos);
 			Assert.Equal(2, right.TextNodes.Count);
+
+			// A < or <> alone is an operator, at the end of a line too.
+			Assert.True(((ConditionNode)nodes[7]).Condition(state));
+			Assert.False(((ConditionNode)nodes[8]).Condition(state));
+			state.UserVarString = "13";
+			Assert.True(((ConditionNode)nodes[8]).Condition(state));
 		}
 
 		[Theory]

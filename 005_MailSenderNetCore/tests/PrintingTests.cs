@@ -49,7 +49,7 @@ namespace MailSender.Tests
 		[Fact]
 		public void ALoadedTicketPrintsItsValuesToAPdf()
 		{
-			var pdf = Print("[HEADER]\n\"Ticket \" <TICKET> \" items \" <TOTAL ITEMS>\n<ACCOUNT NAME> \" / \" <TERMS>\n[BODY]\n<PRODUCT CODE> <PRODUCT DESCRIPTION> <TICKET WEIGHT:U> <NET WEIGHT:kg> RIGHT 7.5 <CHARGE> END\n<Gate>\n[FOOTER]\n\"Total\" RIGHT 7.5 <GRAND TOTAL CHARGE> END");
+			var pdf = Print("[HEADER]\n\"Ticket \" <TICKET> \" items \" <TOTAL ITEMS>\n<ACCOUNT NAME> \" / \" <TERMS>\n[BODY]\n<PRODUCT CODE> <PRODUCT DESCRIPTION> <TICKET WEIGHT:U> <NET WEIGHT:kg> RIGHT 7.5 <CHARGE> END\n<Gate>\n[FOOTER]\n\"Total\" RIGHT 7.5 <GRAND TOTAL CHARGE> END\n<GRAND TOTAL WEIGHT:tn> \" \" <GRAND TOTAL WEIGHT>");
 
 			Assert.Equal(Path.Combine(folder, "A-1042.pdf"), pdf);
 			var text = Tool("pdftotext", $"-layout \"{pdf}\" -");
@@ -61,6 +61,7 @@ namespace MailSender.Tests
 			Assert.Contains("Deliver to gate 2", text);
 			Assert.Contains("262.46", text);
 			Assert.Matches("Total +366.66", text);
+			Assert.Contains("20 tn 40000", text);
 		}
 
 		[Fact]

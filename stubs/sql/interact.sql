@@ -466,6 +466,7 @@ CREATE TABLE IF NOT EXISTS TransactionTable (
   TransStatementNo INT NULL,
   TransBilled BOOLEAN NULL,
   TransChargeNote SMALLINT NULL,
+  TransRcvPay VARCHAR(255) NULL,
   TransRate FLOAT NULL,
   TransRate2 FLOAT NULL,
   TransRate3 FLOAT NULL,

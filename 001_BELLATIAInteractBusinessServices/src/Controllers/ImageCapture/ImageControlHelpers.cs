@@ -1,11 +1,16 @@
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Text;
 
 using BELLATIA.Interact.Framework.Configuration;
 
 namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
 {
+	/// <summary>
+	/// Provides a coalition of helper methods for the image flow.
+	/// </summary>
+	[ComVisible(false)]
 	public class ImageControlHelpers
 	{
 		/// <summary>

@@ -62,16 +62,15 @@ namespace BELLATIA.Business.Printing
 					position++;
 					continue;
 				}
-				var kind = line[position] == '"' ? ElementKind.Text : line[position] == '<' ? ElementKind.Field : ElementKind.Word;
 				int start = position;
-				int end;
+				int end = position;
+				while(end < line.Length && !char.IsWhiteSpace(line[end]))
+					end++;
+				// A < or <> standing alone as a word is a WHEN operator, not a field.
+				var word = line.Substring(start, end - start);
+				var kind = line[position] == '"' ? ElementKind.Text : line[position] == '<' && word != "<" && word != "<>" ? ElementKind.Field : ElementKind.Word;
 				if(kind == ElementKind.Word)
-				{
-					end = position;
-					while(end < line.Length && !char.IsWhiteSpace(line[end]))
-						end++;
 					position = end;
-				}
 				else
 				{
 					end = line.IndexOf(kind == ElementKind.Text ? '"' : '>', position + 1);
@@ -371,7 +370,7 @@ namespace BELLATIA.Business.Printing
 				case "GRAND TOTAL CHARGE": return (t, ti, u) => Money(t.TotalCharge);
 				case "GRAND TOTAL TAX": return (t, ti, u) => Money(t.TotalSalesTax[0]);
 				case "GRAND TOTAL FREIGHT": return (t, ti, u) => Money(t.TotalFreight);
-				case "GRAND TOTAL WEIGHT": return (t, ti, u) => Quantity(t.TotalWeight);
+				case "GRAND TOTAL WEIGHT": return (t, ti, u) => Weight(new Amount(t.TotalWeight, ti.Transaction.BaseUOMType), u);
 			}
 
 			var titled = new Dictionary<string, Func<Ticket, TicketItem, UOM.UOMTypes, string>>
