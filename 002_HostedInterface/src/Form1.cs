@@ -65,6 +65,9 @@ namespace HostedInterface
 
             UpdateSystemMenu();
             notifyIcon.ContextMenuStrip = trayIconMenuStrip;
+            // Mono's NotifyIcon(IContainer) leaves the container empty, so the tray icon would
+            // outlive the form and be removed by its finalizer after the display has closed.
+            components.Add(notifyIcon);
 
             operations = new Operations();
 

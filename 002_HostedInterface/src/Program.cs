@@ -117,7 +117,8 @@ namespace HostedInterface
 				}
 
 				// Check the database for the DSH Server Access token, if it is missing we'll prompt the user.
-				Action accessTokenPromptAction = () =>
+				// False when the start has to end: the prompt was cancelled or the token not saved.
+				Func<bool> accessTokenPromptAction = () =>
 				{
 					var prompt = new AccessTokenForm();
 					var result = prompt.ShowDialog();
@@ -125,7 +126,7 @@ namespace HostedInterface
 					if (result == DialogResult.Cancel)
 					{
 						ExitApplication();
-						return;
+						return false;
 					}
 					try
 					{
@@ -139,8 +140,9 @@ namespace HostedInterface
 					{
 						MessageBox.Show("Failed to save DataSync Hosted access token to the database: " + ex.Message, "DataSync error");
 						ExitApplication();
-						return;
+						return false;
 					}
+					return true;
 				};
 				var rows = (await conn.QueryAsync<string>("select ExData from SyncConfigTable where Site='.' and Item='AccessToken'")).ToList();
 				// Zero rows or more than one both lead to a prompt; a token that won't parse or
@@ -154,12 +156,13 @@ namespace HostedInterface
 					}
 					catch (Exception)
 					{
-						accessTokenPromptAction();
+						if (!accessTokenPromptAction())
+							return;
 					}
 				}
-				else
+				else if (!accessTokenPromptAction())
 				{
-					accessTokenPromptAction();
+					return;
 				}
 				conn.Close();
 			}

@@ -5,7 +5,7 @@ namespace HostedInterface
 {
     /// <summary>
     /// The start-up step after the site is verified: pushes the local sync settings to the
-    /// server and shows how that went.
+    /// server, and closes itself once they were sent or shows why they were not.
     /// </summary>
     public partial class SyncConfigSyncForm : Form
     {
@@ -16,11 +16,10 @@ namespace HostedInterface
 
         private async void SyncConfigSyncForm_Shown(object sender, EventArgs e)
         {
-            string outcome;
+            string outcome = null;
             try
             {
                 await Global.OverwriteHostedSyncConfigItemsWeCareAboutWithLocalAsync();
-                outcome = "The sync settings of this site were sent to DataSync Hosted.";
             }
             catch (Exception ex)
             {
@@ -28,8 +27,15 @@ namespace HostedInterface
                 outcome = "The sync settings could not be sent to DataSync Hosted: " + ex.Message;
             }
             // Program's awaits resume on the thread pool, so the dialog is updated on its own thread.
+            // Sent settings close it with OK, so -sync and -hide go on unattended; a failure stays
+            // shown with its reason.
             BeginInvoke(new Action(() =>
             {
+                if (outcome == null)
+                {
+                    DialogResult = DialogResult.OK;
+                    return;
+                }
                 labelOutcome.Text = outcome;
                 btnOK.Enabled = true;
             }));

@@ -7,7 +7,7 @@ namespace HostedInterface.Tests
 {
 	/// <summary>
 	/// The main window of the program, reached as a person reaches it: the start-up settings step
-	/// confirmed with OK.
+	/// closes itself once the settings were sent.
 	/// </summary>
 	public class MainWindowTests
 	{
@@ -25,9 +25,7 @@ namespace HostedInterface.Tests
 		{
 			TestEnvironment.ResetDatabase(database);
 			TestEnvironment.HandleNotifications();
-			var program = new ProgramWindow(args);
-			program.Click("OK");
-			return program;
+			return new ProgramWindow(args);
 		}
 
 		[Fact]

@@ -5,8 +5,6 @@ namespace HostedInterface.Tests
 {
 	public class StartupTests
 	{
-		private const string SettingsSent = "The sync settings of this site were sent to DataSync Hosted.";
-
 		public StartupTests()
 		{
 			TestEnvironment.Ensure();
@@ -19,8 +17,7 @@ namespace HostedInterface.Tests
 			using (var program = new ProgramWindow())
 			{
 				program.Click("Use Hosted");
-				Assert.True(program.Shows(SettingsSent));
-				program.Click("OK");
+				// The sync settings dialog closes itself once they were sent.
 				Assert.True(program.Shows("Site A"));
 			}
 			using (var connection = DatabaseStuff.GetDbConnection())
@@ -38,11 +35,20 @@ namespace HostedInterface.Tests
 			{
 				program.Type("Enter the DataSync Hosted access token for this server:", TestEnvironment.Token.ToString());
 				program.Click("OK");
-				Assert.True(program.Shows(SettingsSent));
+				Assert.True(program.Shows("Site A"));
+			}
+			Assert.Equal(TestEnvironment.Token.ToString(), TestEnvironment.SyncConfigString("AccessToken"));
+		}
+
+		[Fact]
+		public void CancelOnTheTokenPromptEndsTheStart()
+		{
+			TestEnvironment.ResetDatabase(new object[] { "UseDsh", 1, "" });
+			using (var program = new ProgramWindow())
+			{
 				program.Click("Cancel");
 				Assert.True(program.WaitForExit(30));
 			}
-			Assert.Equal(TestEnvironment.Token.ToString(), TestEnvironment.SyncConfigString("AccessToken"));
 		}
 
 		[Fact]
