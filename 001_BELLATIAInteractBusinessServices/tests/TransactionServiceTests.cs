@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 
 using BELLATIA.Interact.Business.DesignPatterns;
 using BELLATIA.Interact.Business.Services.Facade;
@@ -36,13 +37,16 @@ namespace BELLATIA.Interact.Business.Services.Tests
 		[Fact]
 		public void AttachedObserversAreUpdatedOnAStateChangeAndOnTheHeartbeat()
 		{
+			// Stop the heartbeat and let a beat already under way land, so that only the changes below count.
+			service.Dispose();
+			Thread.Sleep(250);
+
 			var first = new CountingObserver();
 			var second = new CountingObserver();
 			service.Attach(first);
 			service.Attach(second);
 			Assert.Equal(2, service.ObserverCount);
 
-			service.Dispose();
 			service.State = TransactionState.Weighing;
 			Assert.Equal(1, first.Updates);
 			service.State = TransactionState.Weighing;
