@@ -60,12 +60,15 @@ namespace Updater.Tests
 
 		private string Restarts()
 		{
+			// The stand-in creates its record before it writes the line, so wait for the line's end.
 			var record = Path.Combine(AppDir, "Interact.cmdline");
-			for (var i = 0; i < 100 && !File.Exists(record); i++)
+			string text = null;
+			for (var i = 0; i < 100 && !(text != null && text.EndsWith(Environment.NewLine)); i++)
 			{
 				System.Threading.Thread.Sleep(100);
+				text = File.Exists(record) ? File.ReadAllText(record) : null;
 			}
-			return File.Exists(record) ? File.ReadAllText(record).Trim() : null;
+			return text?.Trim();
 		}
 
 		[Fact]
