@@ -60,6 +60,19 @@ namespace BELLATIA.Interact.Business.Services.Tests
 			Assert.Equal(new byte[] { 0xFF, 0xD8 }, jpeg.Take(2));
 		}
 
+		[Fact]
+		public void ATransactionWithNoSiteAndAControllerWithNoLoggerStillGetTheirImages()
+		{
+			SetTransaction(null, 7004, 1);
+			using (var controller = new SignatureController())
+			{
+				((IObservable)application.TransactionService).Attach(controller);
+				Assert.True(TestSetup.WaitFor(() => application.TransactionService.GetSignatureFile() != string.Empty));
+				((IObservable)application.TransactionService).Detach(controller);
+			}
+			Assert.Equal(Path.Combine(TestSetup.ImageFolder, "_7004_1.jpg"), application.TransactionService.GetSignatureFile());
+		}
+
 		class VideoController : AbstractImageController
 		{
 			public VideoController(ListLogger logger) : base("VideoCapture", logger)

@@ -1,3 +1,7 @@
+using System;
+using System.Linq;
+using System.Messaging;
+
 using BELLATIA.Interact.Business.Services.Controllers.ImageCapture;
 using Xunit;
 
@@ -39,6 +43,30 @@ namespace BELLATIA.Interact.Business.Services.Tests
 			Assert.Equal("State", response.OriginalCommand.Command);
 			Assert.Equal("A_1_12_1", response.OriginalCommand.Arguements[1]);
 			Assert.Equal(string.Empty, ImageResponseMessage.ExtractCommand("ACK").ToString());
+		}
+
+		[Fact]
+		public void StaleRepliesAreClearedAndAnAcknowledgementWithoutQueuesIsAnError()
+		{
+			TestSetup.Ensure();
+			var commands = MessageQueue.Exists(TestSetup.CommandQueue) ? new MessageQueue(TestSetup.CommandQueue) : MessageQueue.Create(TestSetup.CommandQueue);
+			var replies = MessageQueue.Exists(TestSetup.ResponseQueue) ? new MessageQueue(TestSetup.ResponseQueue) : MessageQueue.Create(TestSetup.ResponseQueue);
+			replies.Formatter = new ActiveXMessageFormatter();
+			replies.Send("stale one", "ACK,Request,SignatureCapture,A");
+			replies.Send("stale two", "ACK,Request,SignatureCapture,A");
+
+			var logger = new ListLogger();
+			using (var controller = new SignatureController(logger))
+			{
+				Assert.Equal(2, logger.Lines.Count(l => l.StartsWith("Removing stale message")));
+				replies.Send("no queues", "ACK,Request,SignatureCapture,A");
+				Assert.True(TestSetup.WaitFor(() => controller.State.Type == ImageControllerStateType.Error, 10));
+				Assert.Equal("Request for SignatureCapture service failed:  no queues", controller.State.StatusMessage);
+			}
+			foreach (var request in commands.GetAllMessages())
+			{
+				commands.ReceiveById(request.Id, TimeSpan.FromSeconds(1));
+			}
 		}
 	}
 }

@@ -114,6 +114,7 @@ namespace BellatiaImage
 				while (stale.MoveNext())
 				{
 					stale.RemoveCurrent();
+					stale.Reset();
 				}
 			}
 			clients[command[1]] = pair;

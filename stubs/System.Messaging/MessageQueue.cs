@@ -154,12 +154,13 @@ namespace System.Messaging
 	}
 
 	/// <summary>
-	/// Walks the messages that were on the queue when it was made; RemoveCurrent takes the current one off the queue.
+	/// Walks the messages that were on the queue when it was made; RemoveCurrent takes the current one off the queue
+	/// and moves on to the next, as MSMQ's does.
 	/// </summary>
-	public class MessageEnumerator
+	public class MessageEnumerator : IDisposable
 	{
 		private readonly MessageQueue queue;
-		private readonly List<string> files;
+		private List<string> files;
 		private int index = -1;
 
 		internal MessageEnumerator(MessageQueue queue, List<string> files)
@@ -190,6 +191,20 @@ namespace System.Messaging
 			File.Delete(files[index]);
 			MoveNext();
 			return removed;
+		}
+
+		/// <summary>
+		/// Goes back to the head of the queue as it is now.
+		/// </summary>
+		public void Reset()
+		{
+			files = queue.MessageFiles();
+			index = -1;
+			Current = null;
+		}
+
+		public void Dispose()
+		{
 		}
 	}
 

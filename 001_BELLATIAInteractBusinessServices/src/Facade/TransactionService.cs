@@ -192,10 +192,9 @@ namespace BELLATIA.Interact.Business.Services.Facade
         {
             try
             {
-                // A single read of StateChange here would avoid a race with Detach running on
-                // another thread.
-                if (StateChange == null)  return;
-                StateChange(this, eventArgs);
+                // StateChange is read once, so a Detach on another thread can't empty it between
+                // the check and the call.
+                StateChange?.Invoke(this, eventArgs);
             }
             catch(Exception ex)
             {

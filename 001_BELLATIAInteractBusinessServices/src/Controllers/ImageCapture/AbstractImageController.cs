@@ -115,14 +115,14 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
                 string folderName = GetFolderPath();
                 string fileName = GetImageFilePath();
 
-                m_logger.LogMessage(" - Preparing to write file to: [" + fileName + "]");
+                m_logger?.LogMessage(" - Preparing to write file to: [" + fileName + "]");
 
                 // Create directory
                 try
                 {
                     if (!Directory.Exists(folderName))
                     {
-                        m_logger.LogMessage(" - Creating Directory: [" + folderName + "]");
+                        m_logger?.LogMessage(" - Creating Directory: [" + folderName + "]");
                         Directory.CreateDirectory(folderName);
                     }
                 }
@@ -139,10 +139,10 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
                     {
                         using (FileStream fs = new FileStream(fileName, FileMode.Create))
                         {
-                            m_logger.LogMessage(" - Retrieving image data on thread: " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString());
+                            m_logger?.LogMessage(" - Retrieving image data on thread: " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString());
                             byte[] data = (byte[])MessageService.LastResponse.Data;
 
-                            m_logger.LogMessage(" - Writing image data to file.");
+                            m_logger?.LogMessage(" - Writing image data to file.");
                             fs.Write(data, 0, data.Length);
                             fs.Flush();
                             fs.Close();
@@ -150,9 +150,9 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
                     }
                     else
                     {
-                        m_logger.LogMessage(" - Retrieving image data on thread: " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString());
+                        m_logger?.LogMessage(" - Retrieving image data on thread: " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString());
                         byte[] data = (byte[])MessageService.LastResponse.Data;
-                        m_logger.LogMessage(" - Assign Ticket Number on way out - Image capture of Inbound not supported - Error.");
+                        m_logger?.LogMessage(" - Assign Ticket Number on way out - Image capture of Inbound not supported - Error.");
                     }
                 }
                 catch (Exception)
@@ -185,7 +185,7 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
                 // neither branch and is ignored.
                 if (observable.GetType() == typeof(ImageMessageService))
                 {
-                    m_logger.LogMessage("Image Message Service will Process the Response");
+                    m_logger?.LogMessage("Image Message Service will Process the Response");
                     m_state.ProcessResponse();
                 }
                 else if (observable.GetType() == typeof(TransactionService))
@@ -205,7 +205,7 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
                         if (_heartBeatCount % 600 == 0)
                         {
                             _heartBeatCount = 0;
-                            m_logger.LogMessage("Transaction Service Heartbeat - Listening State: " + this.State.ToString() + "    Transaction State: " +  transaction.State.ToString());
+                            m_logger?.LogMessage("Transaction Service Heartbeat - Listening State: " + this.State.ToString() + "    Transaction State: " +  transaction.State.ToString());
                         }
 
                         _heartBeatCount++;
@@ -220,9 +220,9 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
                                 command.Arguements.Add(transaction.State.ToString());
 
                                 // Second argument is Site_TicketNumber_ItemNumber, for example
-                                // site 3, ticket 1042, item 2 gives "3_1042_2". SaveImage relies
+                                // site 3, ticket 1042, item 2 gives "3_1042_2"; a null site gives "_1042_2". SaveImage relies
                                 // on this command having exactly two arguments.
-                                StringBuilder data = new StringBuilder(transaction.Transaction.Site.ToString());
+                                StringBuilder data = new StringBuilder(transaction.Transaction.Site);
                                 data.Append("_");
                                 data.Append(transaction.Transaction.TicketNumber.ToString());
                                 data.Append("_");
@@ -238,12 +238,12 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
                             }
                             else
                             {
-                                m_logger.LogMessage("Received state heartbeat while initializing; Blocking Transaction State : " + transaction.State.ToString());
+                                m_logger?.LogMessage("Received state heartbeat while initializing; Blocking Transaction State : " + transaction.State.ToString());
                             }
                         }
                         else if (State.Type == ImageControllerStateType.Error)
                         {
-                            m_logger.LogMessage("Transaction Service error.");
+                            m_logger?.LogMessage("Transaction Service error.");
                             // Moves to ExceptionThrown before throwing. That type matches none of
                             // the branches above, so later heartbeats stay silent instead of
                             // throwing again.

@@ -230,7 +230,8 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
 				// Return without doing anything if we do not have permission (the client is not the owner of the image server process)
 				if(!m_imageServerProcess.CloseMainWindow())
 				{
-					// UI server owned by some other program - do nothing
+					// UI server owned by some other program - do nothing, and don't let the finally kill it
+					responsive = true;
 					return;
 				}
 

@@ -193,8 +193,7 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
 
         private void OnReceivedResponse(EventArgs args)
         {
-            if (ReceivedResponse == null) { return; }
-            ReceivedResponse(this, args);
+            ReceivedResponse?.Invoke(this, args);
         }
 
         #endregion
@@ -254,21 +253,25 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
                 return;
             }
 
-            Logger.LogMessage("Initializing Control Queue for : " + controllerName);
+            Logger?.LogMessage("Initializing Control Queue for : " + controllerName);
 
             // This runs only in the Service state, and any response whose label contains the
-            // controller name is removed.
-            MessageEnumerator enumerator = m_responseQueue.GetMessageEnumerator2();
-            while (enumerator.MoveNext())
+            // controller name is removed. RemoveCurrent already moves the cursor on, so the walk
+            // starts again from the head after each removal.
+            using (MessageEnumerator enumerator = m_responseQueue.GetMessageEnumerator2())
             {
-                if (enumerator.Current.Label.Contains(controllerName))
+                while (enumerator.MoveNext())
                 {
-                    Logger.LogMessage("Removing stale message from Queue:" + enumerator.Current.Label);
-                    enumerator.RemoveCurrent();
+                    if (enumerator.Current.Label.Contains(controllerName))
+                    {
+                        Logger?.LogMessage("Removing stale message from Queue:" + enumerator.Current.Label);
+                        enumerator.RemoveCurrent();
+                        enumerator.Reset();
+                    }
                 }
             }
 
-            Logger.LogMessage("Queue Messages on Control Queue have been validated - Stale messages cleared.");
+            Logger?.LogMessage("Queue Messages on Control Queue have been validated - Stale messages cleared.");
         }
 
         private void WaitForResponse() 
@@ -289,7 +292,7 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
                             // the queue.
                             if (this.LastCommand == null)
                             {
-                                m_logger.LogMessage("No command sent.");
+                                m_logger?.LogMessage("No command sent.");
                                 Thread.Sleep(CheckMessagesInterval);
                                 continue;
                             }
@@ -343,7 +346,7 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
                                 // division is integer, so 14 polls at 200 ms would show 2.
                                 if (interval >= _maxReadAttemps)
                                 {
-                                    m_logger.LogMessage("No Response on Queue (after " + (m_checkMessagesInterval * interval / 1000).ToString() + " seconds). Current Wait State: " + ParentController.State.Type);
+                                    m_logger?.LogMessage("No Response on Queue (after " + (m_checkMessagesInterval * interval / 1000).ToString() + " seconds). Current Wait State: " + ParentController.State.Type);
                                     interval = 0;
                                 }
                                 else { interval++; }
@@ -353,7 +356,7 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
 
                             // Receive message from queue
                             Message message = m_responseQueue.ReceiveById(id, new TimeSpan(1000 * 1000));
-                            m_logger.LogMessage("Received Message off the Queue: " + m_responseQueue.Label + "  On thread: " + Thread.CurrentThread.ManagedThreadId.ToString());
+                            m_logger?.LogMessage("Received Message off the Queue: " + m_responseQueue.Label + "  On thread: " + Thread.CurrentThread.ManagedThreadId.ToString());
                             // The same response object is overwritten on every message, so
                             // LastResponse and anything observers keep from it change with the
                             // next receipt.

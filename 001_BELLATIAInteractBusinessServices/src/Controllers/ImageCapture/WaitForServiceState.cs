@@ -63,8 +63,8 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
                 // Splitting on both '=' and ',' turns a reply such as "Request=X,Response=Y" into
                 // four parts. parts[1] holds X and parts[3] holds Y.
                 string[] parts = ((string)m.Data).Split(delim);
-                // Any acknowledgement that does not split into exactly these four parts leaves the
-                // state unchanged, and no error is set.
+                // Any acknowledgement that does not split into exactly these four parts puts this
+                // state into Error, since the disposed service can't take another reply.
                 if (parts.Length == 4 && parts[0].Trim() == "Request"
                     && parts[2].Trim() == "Response")
                 {
@@ -73,6 +73,11 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
                     ParentController.State = new WaitForInitializationState(ParentController, parts[3], parts[1]);
                     ParentController.State.Wait();
 
+                }
+                else
+                {
+                    StatusMessage = "Request for " + ParentController.ServiceRequired + " service failed:  " + (string)m.Data;
+                    this.Type = ImageControllerStateType.Error;
                 }
             }
             else
