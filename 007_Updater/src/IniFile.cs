@@ -9,7 +9,7 @@ namespace Updater
 
 
 		[DllImport("kernel32")]
-		private static extern long WritePrivateProfileString(string section, string key, string val, string filePath);
+		private static extern int WritePrivateProfileString(string section, string key, string val, string filePath);
 
 		[DllImport("kernel32")]
 		private static extern int GetPrivateProfileString(string section, string key, string def, StringBuilder retval, int size, string filePath);

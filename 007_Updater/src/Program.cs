@@ -132,7 +132,7 @@ namespace Updater
 
 			if (!File.Exists(Path.Combine(AppDir, "Interact.exe")))
 			{
-				Logger.LogWrite($"Got appDirArg {appDirArg} which doesn't contain Interact.exe");
+				Logger.LogWrite($"Got appDirArg {AppDir} which doesn't contain Interact.exe");
 				return false;
 			}
 
@@ -241,13 +241,13 @@ namespace Updater
 
 					if (string.IsNullOrEmpty(iniData[1]))
 					{
-						Logger.LogWrite($"Section cannot be null or empty.  change line: {iniData}");
+						Logger.LogWrite($"Section cannot be null or empty.  change line: {change}");
 						return false;
 					}
 
 					if (string.IsNullOrEmpty(iniData[2]))
 					{
-						Logger.LogWrite($"Key cannot be null or empty.  change line: {iniData}");
+						Logger.LogWrite($"Key cannot be null or empty.  change line: {change}");
 						return false;
 					}
 

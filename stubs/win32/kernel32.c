@@ -113,7 +113,7 @@ int GetPrivateProfileString(const char *section, const char *key, const char *de
 }
 
 /* Sets key to value in section (a NULL value deletes the key, a NULL key the section); returns 0 on failure. */
-long WritePrivateProfileString(const char *section, const char *key, const char *value, const char *fileName)
+int WritePrivateProfileString(const char *section, const char *key, const char *value, const char *fileName)
 {
 	static char lines[MAX_LINES][MAX_LINE];
 	char path[4096], copy[MAX_LINE], *name, *oldValue;
