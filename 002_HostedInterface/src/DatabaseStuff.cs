@@ -66,6 +66,7 @@ namespace HostedInterface
             if (command.ExecuteNonQuery() == 0)
             {
                 // save NEW
+                command.Dispose();
                 command = connection.CreateCommand();
                 command.CommandTimeout = 10;
                 command.CommandType = CommandType.Text;
@@ -78,6 +79,7 @@ namespace HostedInterface
                 command.Parameters.Add(new OleDbParameter("ExData", OleDbType.VarChar) {Value = exData ?? string.Empty});
                 command.ExecuteNonQuery();
             }
+            command.Dispose();
         }
     }
 }

@@ -76,10 +76,10 @@ namespace HostedInterface
             //   poll for notifications every .1 sec and queue them for timer1_Tick
             Task.Run(async () =>
             {
-                operations.Initialize();
-                UpdateSyncButton();
                 try
                 {
+                    operations.Initialize();
+                    UpdateSyncButton();
                     // The startup task runs off the UI thread, so control access goes through
                     // RunAction. Exceptions thrown inside Invoke surface here and reach the catch
                     // below.
@@ -247,6 +247,8 @@ namespace HostedInterface
                 zip.Save(zippedFilePath);
             }
             byte[] logBytes = File.ReadAllBytes(zippedFilePath);
+            Directory.Delete(unzippedFilesDir, true);
+            File.Delete(zippedFilePath);
             using (var ms = new MemoryStream(logBytes))
             {
                 await Global.GetApiClient().ClientsAddLog(Global.ServerAccessToken, ClientOps.GetSiteCode(), ms);

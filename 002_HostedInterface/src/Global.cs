@@ -155,9 +155,8 @@ namespace HostedInterface
 			}
 			else
 			{
-				// Only errorMessage is checked for null first, so a null error message alongside a
-				// non-empty status message would throw here.
-				if (errorMessage.Length > 0)
+				// A null or empty error message gives the status message.
+				if (!string.IsNullOrEmpty(errorMessage))
 					message = errorMessage;
 				else
 					message = statusMessage;

@@ -99,8 +99,9 @@ namespace HostedInterface
 					conn.Close();
 				}
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				ClientOps.WriteLog("Could not load the sync settings: " + ex.Message);
 			}
 		}
 

@@ -40,7 +40,7 @@ namespace HostedInterface
 		/// The main entry point for the application.
 		/// </summary>
 		[STAThread]
-		static async Task Main(string[] args)
+		static void Main(string[] args)
 		{
 			AppDomain.CurrentDomain.UnhandledException += (o, e) =>
 			{
@@ -70,7 +70,8 @@ namespace HostedInterface
 				// Tell the running copy to show itself
 				try
 				{
-					PostMessage(HWND_BROADCAST, BringToFront, IntPtr.Zero, IntPtr.Zero);
+					if (!PostMessage(HWND_BROADCAST, BringToFront, IntPtr.Zero, IntPtr.Zero))
+						MessageBox.Show("Could not connect to running instance of DataSync - Client.");
 				}
 				catch (Exception)
 				{
@@ -79,8 +80,9 @@ namespace HostedInterface
 				return;
 			}
 
-			// The entry point blocks this thread until Main's task ends, and Mono posts the awaits of
-			// every form to the thread that first made a control, so awaits resume on the thread pool.
+			// Main waits on this STA thread for the server and database calls of the start, and Mono
+			// posts the awaits of every form to the thread that first made a control, so awaits
+			// resume on the thread pool.
 			WindowsFormsSynchronizationContext.AutoInstall = false;
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
@@ -131,10 +133,13 @@ namespace HostedInterface
 					try
 					{
 						Global.ServerAccessToken = Guid.Parse(prompt.AccessToken);
-						// Update first, then insert only when no row matched, so only one
-						// AccessToken row is kept.
-						if (conn.Execute("update SyncConfigTable set ExData = ?accessToken? where Site = '.' and Item = 'AccessToken'", new { accessToken = Global.ServerAccessToken }) == 0)
+						// Update first; unless exactly one row matched, the rows go and one is inserted,
+						// so only one AccessToken row is kept.
+						if (conn.Execute("update SyncConfigTable set ExData = ?accessToken? where Site = '.' and Item = 'AccessToken'", new { accessToken = Global.ServerAccessToken }) != 1)
+						{
+							conn.Execute("delete from SyncConfigTable where Site = '.' and Item = 'AccessToken'");
 							conn.Execute("insert into SyncConfigTable  (Site, Item, ExData) values ('.', 'AccessToken', ?accessToken?)", new { accessToken = Global.ServerAccessToken });
+						}
 					}
 					catch (Exception ex)
 					{
@@ -144,7 +149,7 @@ namespace HostedInterface
 					}
 					return true;
 				};
-				var rows = (await conn.QueryAsync<string>("select ExData from SyncConfigTable where Site='.' and Item='AccessToken'")).ToList();
+				var rows = conn.Query<string>("select ExData from SyncConfigTable where Site='.' and Item='AccessToken'").ToList();
 				// Zero rows or more than one both lead to a prompt; a token that won't parse or
 				// that the server doesn't know lands there too.
 				if (rows.Count == 1)
@@ -152,7 +157,7 @@ namespace HostedInterface
 					try
 					{
 						Global.ServerAccessToken = Guid.Parse(rows[0]);
-						await Global.CheckTokenIsExistingServerAccessToken(Global.ServerAccessToken);
+						Global.CheckTokenIsExistingServerAccessToken(Global.ServerAccessToken).GetAwaiter().GetResult();
 					}
 					catch (Exception)
 					{
@@ -183,7 +188,7 @@ namespace HostedInterface
 					hostedClient = Global.GetApiClient();
 					// A 404 means this site isn't registered on the server; any other failure goes
 					// to the outer catch.
-					client = await hostedClient.ClientsGetBySite(Global.ServerAccessToken, siteCode); // This will throw if the site is not configured, and the 'catch' will do its thing.
+					client = hostedClient.ClientsGetBySite(Global.ServerAccessToken, siteCode).GetAwaiter().GetResult(); // This will throw if the site is not configured, and the 'catch' will do its thing.
 				}
 				catch (DataSyncHostedClient.SwaggerException ex) when (ex.StatusCode == 404)
 				{
@@ -194,7 +199,7 @@ namespace HostedInterface
 
 				// Record the running version on the server.
 				client.Version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-				await hostedClient.ClientsAddOrUpdate(Global.ServerAccessToken, client);
+				hostedClient.ClientsAddOrUpdate(Global.ServerAccessToken, client).GetAwaiter().GetResult();
 
 				var configForm = new SyncConfigSyncForm();
 				var configResult = configForm.ShowDialog();
