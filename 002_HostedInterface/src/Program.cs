@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 
 namespace HostedInterface
@@ -137,7 +136,7 @@ namespace HostedInterface
 						// so only one AccessToken row is kept.
 						if (conn.Execute("update SyncConfigTable set ExData = ?accessToken? where Site = '.' and Item = 'AccessToken'", new { accessToken = Global.ServerAccessToken }) != 1)
 						{
-							conn.Execute("delete from SyncConfigTable where Site = '.' and Item = 'AccessToken'");
+							Global.TryClearLocalAccessToken(conn);
 							conn.Execute("insert into SyncConfigTable  (Site, Item, ExData) values ('.', 'AccessToken', ?accessToken?)", new { accessToken = Global.ServerAccessToken });
 						}
 					}
