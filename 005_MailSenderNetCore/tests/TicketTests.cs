@@ -107,7 +107,7 @@ namespace MailSender.Tests
 
 			Assert.Equal("Truck.fmt", TicketMethods.ChooseTicketType(truck, type, customer, "Std.fmt"));
 			Assert.Equal("Type.fmt", TicketMethods.ChooseTicketType(new Tare1(), type, customer, "Std.fmt"));
-			Assert.Equal("Customer.fmt", TicketMethods.ChooseTicketType(null, type, customer, "Std.fmt"));
+			Assert.Equal("Customer.fmt", TicketMethods.ChooseTicketType(null, null, customer, "Std.fmt"));
 			Assert.Equal("Std.fmt", TicketMethods.ChooseTicketType(null, null, new Account(), "Std.fmt"));
 		}
 

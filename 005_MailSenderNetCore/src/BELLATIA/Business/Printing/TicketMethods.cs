@@ -28,7 +28,7 @@ namespace BELLATIA.Business.Printing {
       }
 
       // Try the trucktype's pref
-      if (truck != null && trucktype != null && !string.IsNullOrEmpty(trucktype.PrefTicket)) {
+      if (trucktype != null && !string.IsNullOrEmpty(trucktype.PrefTicket)) {
         return trucktype.PrefTicket;
       }
 
