@@ -75,16 +75,16 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
 			}
 
 			// create a logger
-			ILogger l = (ILogger)_parentAppController.CreateLogger(_signatureLogFile);
+			ILogger logger = _parentAppController.CreateLogger(_signatureLogFile);
 
-			l.LogMessage(String.Empty);
-			l.LogMessage(String.Empty);
-			l.LogMessage("Starting Signature Capture Controller:  " + _parentAppController.AssemblyFullName);
+			logger.LogMessage(String.Empty);
+			logger.LogMessage(String.Empty);
+			logger.LogMessage("Starting Signature Capture Controller:  " + _parentAppController.AssemblyFullName);
 
 			// Instantiate a SignatureController and attach to the subject
-			m_signatureController = new SignatureController(l, configurationMode);
+			m_signatureController = new SignatureController(logger, configurationMode);
 
-			l.LogMessage("Attaching to Transaction Service.");
+			logger.LogMessage("Attaching to Transaction Service.");
 
 			((IObservable)_parentAppController.TransactionService).Attach(m_signatureController);
 		}
@@ -147,14 +147,14 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
 			}
 
 			// The logger is null when the log path is empty, and the next line dereferences it.
-			ILogger l = (ILogger)_parentAppController.CreateLogger(_imageLogFile);
+			ILogger logger = _parentAppController.CreateLogger(_imageLogFile);
 
-			l.LogMessage(String.Empty);
-			l.LogMessage(String.Empty);
-			l.LogMessage("Starting Image Capture Controller:  " + _parentAppController.AssemblyFullName);
+			logger.LogMessage(String.Empty);
+			logger.LogMessage(String.Empty);
+			logger.LogMessage("Starting Image Capture Controller:  " + _parentAppController.AssemblyFullName);
 
 			// Instantiate a PictureController and attach to the subject
-			m_pictureController = new PictureController(l, configurationMode);
+			m_pictureController = new PictureController(logger, configurationMode);
 
 			((IObservable)_parentAppController.TransactionService).Attach(m_pictureController);
 		}

@@ -3,7 +3,6 @@ using System.IO;
 using System.Text;
 using System.Runtime.InteropServices;
 
-using BELLATIA.Interact.Framework.Configuration;
 using BELLATIA.Interact.Framework.Logging;
 
 namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
@@ -51,9 +50,6 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
 		/// </summary>
 		public override String GetImageFilePath()
 		{
-			// Grab a local handle to the configuration object
-			// (this call initializes the singleton if necessary)
-			InteractConfiguration config = InteractConfiguration.GetInstance();
 			StringBuilder filePath = new StringBuilder(GetFolderPath());
 			filePath.Append(MessageService.LastResponse.OriginalCommand.Arguements[1]);
 			filePath.Append(".jpg");

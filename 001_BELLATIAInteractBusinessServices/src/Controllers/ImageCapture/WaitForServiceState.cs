@@ -22,11 +22,11 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
         public WaitForServiceState(AbstractImageController parent)
             : base(parent)
         {
-            InteractConfiguration ic = InteractConfiguration.GetInstance();
+            InteractConfiguration config = InteractConfiguration.GetInstance();
             Type = ImageControllerStateType.Service;
             StatusMessage = "Requesting service.";
-            parent.MessageService = new ImageMessageService(ic.ImageControlResponseQueue,
-                ic.ImageControlCommandQueue, parent);
+            parent.MessageService = new ImageMessageService(config.ImageControlResponseQueue,
+                config.ImageControlCommandQueue, parent);
             parent.MessageService.Logger = base.ParentController.Logger;
             // Only "Request" is accepted as a valid command while this state is active, so any
             // commands left over from an earlier state are cleared first.
@@ -37,23 +37,23 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
 
         protected override void SendRequest()
         {
-            InteractConfiguration ic = InteractConfiguration.GetInstance();
+            InteractConfiguration config = InteractConfiguration.GetInstance();
             // The command text is "Request,<service>,<site>". For example, a service "Photo" at
             // site "S1" gives "Request,Photo,S1".
-            StringBuilder s = new StringBuilder("Request,");
-            s.Append(ParentController.ServiceRequired);
-            s.Append(",");
-            s.Append(ic.Site);
-            ParentController.MessageService.SendCommand(new ImageCommandMessage(s.ToString()));
+            StringBuilder message = new StringBuilder("Request,");
+            message.Append(ParentController.ServiceRequired);
+            message.Append(",");
+            message.Append(config.Site);
+            ParentController.MessageService.SendCommand(new ImageCommandMessage(message.ToString()));
         }
 
         //ok - got a response.
 
         public override void ProcessResponse()
         {
-            ImageResponseMessage m = ParentController.MessageService.LastResponse;
-            if (m.Type == ImageResponseType.FinalAcknowledgement
-                || m.Type == ImageResponseType.PreAcknowledgement)
+            ImageResponseMessage response = ParentController.MessageService.LastResponse;
+            if (response.Type == ImageResponseType.FinalAcknowledgement
+                || response.Type == ImageResponseType.PreAcknowledgement)
             {
                 // The service is disposed before the reply is parsed, so it is released even when
                 // the reply has an unexpected shape and no state change follows.
@@ -62,7 +62,7 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
                 char[] delim = { '=', ',' };
                 // Splitting on both '=' and ',' turns a reply such as "Request=X,Response=Y" into
                 // four parts. parts[1] holds X and parts[3] holds Y.
-                string[] parts = ((string)m.Data).Split(delim);
+                string[] parts = ((string)response.Data).Split(delim);
                 // Any acknowledgement that does not split into exactly these four parts puts this
                 // state into Error, since the disposed service can't take another reply.
                 if (parts.Length == 4 && parts[0].Trim() == "Request"
@@ -76,7 +76,7 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
                 }
                 else
                 {
-                    StatusMessage = "Request for " + ParentController.ServiceRequired + " service failed:  " + (string)m.Data;
+                    StatusMessage = "Request for " + ParentController.ServiceRequired + " service failed:  " + (string)response.Data;
                     this.Type = ImageControllerStateType.Error;
                 }
             }
@@ -84,11 +84,11 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
             {
                 // A NAK or an unrecognised reply puts this state into Error, and the status text
                 // includes the service name and the raw reply data.
-                StringBuilder s = new StringBuilder("Request for ");
-                s.Append(ParentController.ServiceRequired);
-                s.Append(" service failed:  ");
-                s.Append((string)m.Data);
-                StatusMessage = s.ToString();
+                StringBuilder message = new StringBuilder("Request for ");
+                message.Append(ParentController.ServiceRequired);
+                message.Append(" service failed:  ");
+                message.Append((string)response.Data);
+                StatusMessage = message.ToString();
                 this.Type = ImageControllerStateType.Error;
             }
 
@@ -166,8 +166,7 @@ namespace BELLATIA.Interact.Business.Services.Controllers.ImageCapture
             string commandStr = string.Empty;
             if (index >= 0)
                 commandStr = responseString.Substring(index + 1, responseString.Length - index - 1);
-            ImageCommandMessage m = new ImageCommandMessage(commandStr);
-            return m;
+            return new ImageCommandMessage(commandStr);
         }
 
 
