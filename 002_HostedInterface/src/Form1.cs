@@ -518,8 +518,8 @@ namespace HostedInterface
                     configForm.LogDetail = DatabaseStuff.GetSyncConfigValue(connection, "LogDetail");
                     configForm.SyncInterval = DatabaseStuff.GetSyncConfigValue(connection, "SyncInterval");
                     configForm.SyncAfterTrans = DatabaseStuff.GetSyncConfigValue(connection, "SyncAfterTrans") != 0;
-                    var v = configForm.ShowDialog(this);
-                    if (v == DialogResult.OK)
+                    var result = configForm.ShowDialog(this);
+                    if (result == DialogResult.OK)
                     {
                         DatabaseStuff.SaveSyncConfigValue(connection, "LogDetail", configForm.LogDetail);
                         DatabaseStuff.SaveSyncConfigValue(connection, "SyncInterval", configForm.SyncInterval);

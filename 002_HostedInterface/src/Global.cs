@@ -55,8 +55,8 @@ namespace HostedInterface
 		public static async Task CheckTokenIsExistingServerAccessToken(Guid accessToken)
 		{
 			var client = GetApiClient();
-			var client_from_db = await client.AccessTokensGet(accessToken);
-			if (client_from_db == null)
+			var tokenOnServer = await client.AccessTokensGet(accessToken);
+			if (tokenOnServer == null)
 			{
 				throw new Exception("Unknown server access token found.");
 			}

@@ -233,12 +233,12 @@ namespace HostedInterface
 			string name = $"Global\\{dscProgramGuid}";
 			// "-multiple:name" gives a separate mutex so that more than one instance can run; an
 			// empty name after the colon keeps the default.
-			string m_args = args.FirstOrDefault(a => a.Trim().StartsWith("-multiple"));
-			if (m_args != null)
+			string multipleArg = args.FirstOrDefault(a => a.Trim().StartsWith("-multiple"));
+			if (multipleArg != null)
 			{
-				string[] m_arg_split = m_args.Split(':');
-				if ((m_arg_split.Length == 2) && (m_arg_split[1] != ""))
-					name = $"Global\\BELLATIA_DSC_{m_arg_split[1]}";
+				string[] multipleArgParts = multipleArg.Split(':');
+				if ((multipleArgParts.Length == 2) && (multipleArgParts[1] != ""))
+					name = $"Global\\BELLATIA_DSC_{multipleArgParts[1]}";
 			}
 			return name;
 		}
