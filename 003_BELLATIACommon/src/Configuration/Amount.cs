@@ -225,12 +225,12 @@ namespace BELLATIA.Common.Configuration
 
         public static bool IsAWeight(UOMTypes type)
         {
-            var iw = new System.Collections.Generic.List<UOMTypes>();
-            iw.Add(UOMTypes.Pounds);
-            iw.Add(UOMTypes.Kilograms);
-            iw.Add(UOMTypes.Tons);
-            iw.Add(UOMTypes.MTons);
-            return iw.Contains(type);
+            var weightTypes = new System.Collections.Generic.List<UOMTypes>();
+            weightTypes.Add(UOMTypes.Pounds);
+            weightTypes.Add(UOMTypes.Kilograms);
+            weightTypes.Add(UOMTypes.Tons);
+            weightTypes.Add(UOMTypes.MTons);
+            return weightTypes.Contains(type);
         }
 
         public UOM(UOM orig)
@@ -286,9 +286,9 @@ namespace BELLATIA.Common.Configuration
         {
             // These entries are added in UOMTypes order, because Units is indexed by the enum
             // value elsewhere.
-            var u = new System.Collections.Generic.List<UOM>();
+            var units = new System.Collections.Generic.List<UOM>();
 
-            u.Add(new UOM
+            units.Add(new UOM
             {
                 Type = UOMTypes.None,
                 Abbreviation = string.Empty,
@@ -297,7 +297,7 @@ namespace BELLATIA.Common.Configuration
                 Multiplier = 1,
                 FreightMultiplier = 1
             });
-            u.Add(new UOM
+            units.Add(new UOM
             {
                 Type = UOMTypes.Pounds,
                 Abbreviation = "lb",
@@ -309,7 +309,7 @@ namespace BELLATIA.Common.Configuration
                 OrderDecimalPlaces = 2,
                 CurrencyDecimalPlaces = 6
             });
-            u.Add(new UOM
+            units.Add(new UOM
             {
                 Type = UOMTypes.Yards,
                 Abbreviation = "yd",
@@ -320,7 +320,7 @@ namespace BELLATIA.Common.Configuration
                 OrderDecimalPlaces = 2,
                 CurrencyDecimalPlaces = 2
             });
-            u.Add(new UOM
+            units.Add(new UOM
             {
                 Type = UOMTypes.Count,
                 Abbreviation = "un",
@@ -331,7 +331,7 @@ namespace BELLATIA.Common.Configuration
                 OrderDecimalPlaces = 2,
                 CurrencyDecimalPlaces = 2
             });
-            u.Add(new UOM
+            units.Add(new UOM
             {
                 Type = UOMTypes.Kilograms,
                 Abbreviation = "kg",
@@ -343,7 +343,7 @@ namespace BELLATIA.Common.Configuration
                 OrderDecimalPlaces = 2,
                 CurrencyDecimalPlaces = 6
             });
-            u.Add(new UOM
+            units.Add(new UOM
             {
                 Type = UOMTypes.Tons,
                 Abbreviation = "tn",
@@ -355,7 +355,7 @@ namespace BELLATIA.Common.Configuration
                 OrderDecimalPlaces = 4,
                 CurrencyDecimalPlaces = 2
             });
-            u.Add(new UOM
+            units.Add(new UOM
             {
                 Type = UOMTypes.MTons,
                 Abbreviation = "mtn",
@@ -367,7 +367,7 @@ namespace BELLATIA.Common.Configuration
                 OrderDecimalPlaces = 4,
                 CurrencyDecimalPlaces = 2
             });
-            u.Add(new UOM
+            units.Add(new UOM
             {
                 Type = UOMTypes.Loads,
                 Abbreviation = "ld",
@@ -379,21 +379,21 @@ namespace BELLATIA.Common.Configuration
                 CurrencyDecimalPlaces = 2
             });
             // User units start with no name, so they stay hidden until SetUserUnits names them.
-            u.Add(new UOM
+            units.Add(new UOM
             {
                 Type = UOMTypes.User1,
                 Multiplier = 1,
                 FreightMultiplier = 1,
                 CurrencyDecimalPlaces = 2
             });
-            u.Add(new UOM
+            units.Add(new UOM
             {
                 Type = UOMTypes.User2,
                 Multiplier = 1,
                 FreightMultiplier = 1,
                 CurrencyDecimalPlaces = 2
             });
-            u.Add(new UOM
+            units.Add(new UOM
             {
                 Type = UOMTypes.Meters,
                 Abbreviation = "m",
@@ -404,7 +404,7 @@ namespace BELLATIA.Common.Configuration
                 OrderDecimalPlaces = 2,
                 CurrencyDecimalPlaces = 2
             });
-            u.Add(new UOM
+            units.Add(new UOM
             {
                 Type = UOMTypes.NetTons,
                 Abbreviation = "ntn",
@@ -415,7 +415,7 @@ namespace BELLATIA.Common.Configuration
                 OrderDecimalPlaces = 4,
                 CurrencyDecimalPlaces = 2
             });
-            u.Add(new UOM
+            units.Add(new UOM
             {
                 Type = UOMTypes.Cubic,
                 Abbreviation = "cu",
@@ -426,7 +426,7 @@ namespace BELLATIA.Common.Configuration
                 OrderDecimalPlaces = 2,
                 CurrencyDecimalPlaces = 2
             });
-            u.Add(new UOM
+            units.Add(new UOM
             {
                 Type = UOMTypes.Gallons,
                 Abbreviation = "gal",
@@ -437,7 +437,7 @@ namespace BELLATIA.Common.Configuration
                 OrderDecimalPlaces = 2,
                 CurrencyDecimalPlaces = 2
             });
-            Units = u;
+            Units = units;
         }
     }
 }
