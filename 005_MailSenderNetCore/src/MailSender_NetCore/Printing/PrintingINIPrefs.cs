@@ -31,14 +31,14 @@ namespace MailSender_NetCore.Printing
             prefs.Tare2_Title = MakeKeywordFromTitle(prefs.GetString("frmAccountOps", "Vehicle2"), "TARE2");
             prefs.Tare3_Title = MakeKeywordFromTitle(prefs.GetString("frmAccountOps", "Vehicle3"), "TARE3");
 
-            int bto;
+            int billTo;
             // A missing or non-numeric value leaves zero, so the address choice defaults to 0.
-            Int32.TryParse(prefs.GetString("Statements", "BillToAddress"), out bto);
-            prefs.BillToAddress = bto;
+            Int32.TryParse(prefs.GetString("Statements", "BillToAddress"), out billTo);
+            prefs.BillToAddress = billTo;
 
-            int sto;
-            Int32.TryParse(prefs.GetString("Statements", "ShipToAddress"), out sto);
-            prefs.ShipToAddress = sto;
+            int shipTo;
+            Int32.TryParse(prefs.GetString("Statements", "ShipToAddress"), out shipTo);
+            prefs.ShipToAddress = shipTo;
 
             prefs.TicketNotes_DailyNote = prefs.GetString("Ticket Notes", "DailyNote");
             prefs.MaxGrossWeight = prefs.GetString("Weigh Options", "MaxGrossWeight");

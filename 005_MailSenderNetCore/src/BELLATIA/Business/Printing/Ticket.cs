@@ -206,24 +206,24 @@ namespace BELLATIA.Business.Printing
                 totalCharge += ticketItem.Transaction.TotalCharge;
 
                 // breakout charge into base charge parts
-                var wAdj = ticketItem.Transaction;
-                var chgByLoad = new bool[] { wAdj.ByLoad, wAdj.ByLoad2, wAdj.ByLoad3 };
-                var chgRate = new float[] { wAdj.Rate, wAdj.Rate2, wAdj.Rate3 };
+                var transaction = ticketItem.Transaction;
+                var chgByLoad = new bool[] { transaction.ByLoad, transaction.ByLoad2, transaction.ByLoad3 };
+                var chgRate = new float[] { transaction.Rate, transaction.Rate2, transaction.Rate3 };
                 double wtAdj;
                 // A non-zero conversion factor turns the adjusted weight into the pricing unit.
                 // For example, WeightAdj 4000 with ConvFactor 2000 gives 2 units. The result is
                 // rounded to the places set for the conversion unit in use. A zero factor means no
                 // conversion and also avoids dividing by zero.
-                if (wAdj.ConvFactor != 0)
+                if (transaction.ConvFactor != 0)
                 {
                     // Index into ConvUnitRoundPlaces: 1 when the second conversion unit was used,
                     // 0 otherwise.
-                    var s = ticketItem.ConvUnit2Used ? 1 : 0;
-                    wtAdj = Math.Round(wAdj.WeightAdj / wAdj.ConvFactor, iniPrefs.ConvUnitRoundPlaces[s]);
+                    var convUnit = ticketItem.ConvUnit2Used ? 1 : 0;
+                    wtAdj = Math.Round(transaction.WeightAdj / transaction.ConvFactor, iniPrefs.ConvUnitRoundPlaces[convUnit]);
                 }
                 else
                 {
-                    wtAdj = wAdj.WeightAdj;
+                    wtAdj = transaction.WeightAdj;
                 }
 
                 for (var i = 0; i < 3; i++)

@@ -63,8 +63,7 @@ namespace BELLATIA.Business.Printing {
 
       // A null printerConfig is only detected after the format lookup and the log entry.
       if (printerConfig != null) {
-        PDFPrinterConfiguration pdfConfig = printerConfig;
-        return PrintToPDF(ticket, ticketFormatData, pdfConfig, prefs, dao.ImagesDir);
+        return PrintToPDF(ticket, ticketFormatData, printerConfig, prefs, dao.ImagesDir);
       }
 
       throw new Exception("Bad printer configuration");
