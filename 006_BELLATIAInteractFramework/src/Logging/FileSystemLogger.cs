@@ -73,11 +73,11 @@ namespace BELLATIA.Interact.Framework.Logging {
           if(fileInfo.Length >= MaxLogFileSize) {
             // "app.log" becomes "app.old.log"; only one previous file is kept, replacing any
             // earlier one.
-            string fileName2 = Path.ChangeExtension(m_filePath, ".old") + ".log";
-            if(File.Exists(fileName2) == true) {
-              File.Delete(fileName2);
+            string oldFilePath = Path.ChangeExtension(m_filePath, ".old") + ".log";
+            if(File.Exists(oldFilePath) == true) {
+              File.Delete(oldFilePath);
             }
-            File.Move(m_filePath, fileName2);
+            File.Move(m_filePath, oldFilePath);
           }
           initialized = true;
         } catch {
